@@ -1,0 +1,25 @@
+using System;
+
+namespace FenteVo.IBNTConfig.Configuration.ComObjects
+{
+    public abstract class TIBNTCustomUIntCO : TIBNTCustomIntegerCO
+    {
+        protected TIBNTCustomUIntCO(UInt16 ANumber, TAccesType AAccesType, TCOType AType): base(ANumber, AAccesType, AType) { }
+
+        public override TStrListItem GetStrListItemByVal()
+        {
+            if (base.StrList != null)
+            {
+                // Four zero bytes so a value shorter than 4 bytes reads as an unsigned 32-bit
+                // number; DataLen above 4 makes BlockCopy throw.
+                var Buffer = new byte[4];
+                System.Buffer.BlockCopy(Data, 0, Buffer, 0, DataLen);
+                // Little-endian on usual platforms: Data {0x2C, 0x01} gives 300.
+                var Val = BitConverter.ToUInt32(Buffer, 0);
+
+                return base.StrList.GetItemByVal(Val);
+            }
+            return null;
+        }
+    }
+}

@@ -1,0 +1,197 @@
+using System;
+using System.Linq;
+using System.Xml;
+using FenteVo.Communication.InteliComServer;
+using FenteVo.IBNTConfig.Utils;
+using FenteVo.IBNTConfig.Configuration;
+
+#region TIBNTCustomConStore
+namespace FenteVo.IBNTConfig.ConnectionStore
+{
+    public abstract class TIBNTCustomConStore
+    {
+        public TCommunicationType ConType { get; set; }
+
+        public int Index { get; set; }
+        public int MaxItems { get; set; }
+
+        public TIBNTCustomConStore()
+        {
+            Index = 0;
+            MaxItems = 10;
+        }
+
+        public virtual void AddConnection(int AIdx, string AIP, string AID)
+        {
+            Index = AIdx;
+        }
+
+        /// <summary>
+        /// Converts the names written to the "type" attribute; these strings have to match
+        /// ConTypeToStr exactly or saved files no longer load.
+        /// </summary>
+        public static TCommunicationType StrToConType(string AType)
+        {
+            if (AType == "Direct")
+                return TCommunicationType.ctDirect;
+
+            else if (AType == "Ethernet")
+                return TCommunicationType.ctEthernet;
+
+            else if (AType == "AirGate")
+                return TCommunicationType.ctAirgate;
+
+            else
+                throw new ArgumentException("Unknown ComObj ConnectionType");
+        }
+        public static string ConTypeToStr(TCommunicationType AType)
+        {
+            switch (AType)
+            {
+                case TCommunicationType.ctAirgate:
+                    return "AirGate";
+
+                case TCommunicationType.ctDirect:
+                    return "Direct";
+
+                case TCommunicationType.ctEthernet:
+                    return "Ethernet";
+
+                default:
+                    throw new ArgumentException("Unknown ComObj ConnectionType");
+            }
+        }
+
+        public abstract void SaveToXMLNode(XmlNode AXmlNode);
+
+        public abstract void LoadFromXMLNode(XmlNode AXmlNode);
+    }
+}
+#endregion
+
+
+
+
+
+
+
+
+#region TIBNTDirectConStore
+namespace FenteVo.IBNTConfig.ConnectionStore
+{
+    public class TIBNTDirectConStore : TIBNTCustomConStore
+    {
+        public TIBNTDirectConStore()
+        {
+            ConType = TCommunicationType.ctDirect;
+        }
+
+        public override void SaveToXMLNode(XmlNode AXmlNode)
+        {
+            XmlDocument doc = AXmlNode.OwnerDocument;
+
+            //-- delete all stream contain 
+            AXmlNode.RemoveAll();
+            TUtils.XmlNodeAddAttr(AXmlNode, "type", TIBNTCustomConStore.ConTypeToStr(ConType));
+            TUtils.XmlNodeAddAttr(AXmlNode, "index", Index.ToString());
+        }
+
+        public override void LoadFromXMLNode(XmlNode AXmlNode)
+        {
+            // read all attribut from xml file
+            foreach (XmlNode xa in AXmlNode.Attributes)
+            {
+                // Unknown attributes are skipped; an unknown type name throws from StrToConType
+                // and stops the load.
+                if (xa.Name == "type")
+                    ConType = StrToConType(xa.Value);
+
+                else if (xa.Name == "index")
+                    Index = Convert.ToInt32(xa.Value);
+            }
+        }
+    }
+}
+#endregion
+
+#region TIBNTEthernetConStore
+namespace FenteVo.IBNTConfig.ConnectionStore
+{
+    public class TIBNTEthernetConStore : TIBNTDirectConStore
+    {
+        public TStrList IPList { get; protected set; }
+
+        public TIBNTEthernetConStore()
+		{
+            IPList = new TStrList();
+            ConType = TCommunicationType.ctEthernet;
+        }
+
+        /// <summary>
+        /// Keeps AList as a most-recent-first list: a known item moves to the front, a new one is
+        /// inserted at the front. A blank or whitespace-only new item is ignored. Example: with
+        /// AMaxItems 10 and 10 items held, a new address goes to index 0 and the one pushed to
+        /// index 10 is dropped.
+        /// </summary>
+        protected void UpdateConList(TStrList AList, string AItem, int AMaxItems)
+        {
+            int i = AList.GetItemIndexByStr(AItem);
+                
+            if (i == -1)
+                {//new
+                    //if it is empty string, return
+                    if (AItem.Trim() == "") { return; }
+
+                    //Item not found - ADD item to begin of list
+                    TStrListItem li = new TStrListItem(AItem);
+                    AList.Insert(0, li);
+
+                    //if count > MaxItems -> remove extra items
+                    if (AList.Count > AMaxItems)
+                        AList.RemoveAt(AMaxItems);
+                }
+                else
+            {//reuse
+                //item found = move it to the begin of list
+                TStrListItem li = AList[i];
+                // Removing before inserting keeps the item once; the later items shift, and it
+                // lands back at index 0.
+                AList.RemoveAt(i);
+                AList.Insert(0, li);
+            }
+        }
+
+        public override void AddConnection(int AIdx, string AIP, string AID)
+        {
+            // The network store always records index 0 and keeps only the address history; AIdx
+            // and AID are not kept here.
+            base.AddConnection(0, AIP, AID);
+
+            UpdateConList(IPList, AIP, MaxItems);
+        }
+
+        public override void SaveToXMLNode(XmlNode AXmlNode)
+        {
+            // The base call clears the node first, so the IPList child has to be appended after it
+            // or it would be wiped.
+            base.SaveToXMLNode(AXmlNode);   //-- to save Index, params, etc.
+
+            XmlNode xNodeIP = AXmlNode.OwnerDocument.CreateElement("IPList");
+            AXmlNode.AppendChild(xNodeIP);
+            IPList.SaveToXMLNode(xNodeIP);
+        }
+
+        public override void LoadFromXMLNode(XmlNode AXmlNode)
+        {
+            base.LoadFromXMLNode(AXmlNode); //-- to load Index, params, etc.
+
+                XmlNode xNodeIP = AXmlNode.SelectSingleNode("IPList");
+
+            // Older files without an IPList child still load, and the address list in memory is
+            // left as it was.
+            if (xNodeIP != null)
+                IPList.LoadFromXMLNode(xNodeIP);
+        }
+    }
+}
+#endregion
