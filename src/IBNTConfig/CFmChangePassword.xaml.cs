@@ -35,12 +35,12 @@ namespace FenteVo.IBNTConfig
 
 			// Password stays empty unless both boxes match and are non-empty.
 			Password = pbNewPassword.Password;
-			DialogResult = (DialogResult ?? false);
+			DialogResult = true;
 		}
 
 		private void btnCancel_Click(object sender, RoutedEventArgs e)
 		{
-			DialogResult = !(DialogResult ?? false);
+			DialogResult = false;
 		}
 	}
 }

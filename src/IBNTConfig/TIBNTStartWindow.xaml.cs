@@ -159,7 +159,7 @@ namespace FenteVo.IBNTConfig
                     System.Console.WriteLine(string.Format("{1}:{0} ({2} {3}) ", lReq.IBCommObj.LastComError, lReq.ReqType, lReq.IBCommObj.Name, lReq.IBCommObj.Num));
                 }
                 // Data exchange command
-                if (lReq.IBCommObj.LastComError == ErrorCodes.NO_ERROR)
+                if (lReq.IBCommObj.LastComError == ErrorCodes.OK)
                 {
                     // Access sequence: MagicNum, then SerNum, then AccesCodeVerify (write
                     // password), then ConfigParamVer. Each successful reply sends the next
@@ -335,7 +335,7 @@ namespace FenteVo.IBNTConfig
             // as it was.
             switch ((ResultCodes)AResult)
             {
-                case ResultCodes.rcOK:
+                case ResultCodes.OK:
                     IBNTConfig.CommState = TComState.Disconnected;
                     break;
                 default:

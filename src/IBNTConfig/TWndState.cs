@@ -1,7 +1,6 @@
 using System.Net.NetworkInformation;
 using System.Windows;
 using FenteVo.Communication.InteliComServer;
-using FenteVo.IBNTConfig.RemoteLog;
 using FenteVo.IBNTConfig.Properties;
 using System.Windows.Interop;
 

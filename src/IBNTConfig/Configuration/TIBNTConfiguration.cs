@@ -110,7 +110,7 @@ namespace FenteVo.IBNTConfig.Configuration
             return lRequest;
         }
 
-        public bool CreateRequestAndSend(TAccesType AReqType, TCustomIBCommObj AIBCommObj, byte[] AData)
+        public bool CreateRequestAndSend(TAccesType AReqType, TCustomIBCommObj AIBCommObj, byte[] AData = null)
         {
             // Returns true only when a request was built; the false cases are the ones listed on
             // CreateRequest.
@@ -139,7 +139,7 @@ namespace FenteVo.IBNTConfig.Configuration
                 return CreateRequestAndSend(AReqType, CommObjects[lIndex], AData);
         }
 
-        public bool CreateRequestNumAndSend(TAccesType AReqType, TCONums ANum, byte[] AData)
+        public bool CreateRequestNumAndSend(TAccesType AReqType, TCONums ANum, byte[] AData = null)
         {
             return CreateRequestNumAndSend(AReqType, (ushort)ANum, AData);
         }
@@ -178,7 +178,7 @@ namespace FenteVo.IBNTConfig.Configuration
             else
                 lValidByteArray[0] = 0;
 
-            CreateRequestNumAndSend(TAccesType.Write, TCONums.ValidData, lValidByteArray);
+            CreateRequestNumAndSend(TAccesType.Write, TCONums.ConfirmConfig, lValidByteArray);
             // The flag is cleared once the write is queued, not when the device answers.
             ConfigChangedByUser = false;
         }
@@ -211,13 +211,13 @@ namespace FenteVo.IBNTConfig.Configuration
             // ASCII encoding turns any non-ASCII character into '?'. CreateRequest then fits the
             // length to the object's DataLen, so a longer password is cut and a shorter one is
             // zero-padded, unless firmware writing is active.
-            CreateRequestNumAndSend(TAccesType.Write, (ushort)TCONums.PassXpander, Encoding.ASCII.GetBytes(APassword));
+            CreateRequestNumAndSend(TAccesType.Write, (ushort)TCONums.AccesCodeChange, Encoding.ASCII.GetBytes(APassword));
         }
 
         public void UnlockSIM(string APIN)
         {
             // The same ASCII encoding and length fitting apply as in SetNewPassword.
-            CreateRequestNumAndSend(TAccesType.Write, (ushort)TCONums.SimPIN , Encoding.ASCII.GetBytes(APIN));
+            CreateRequestNumAndSend(TAccesType.Write, (ushort)TCONums.UnlockSIM, Encoding.ASCII.GetBytes(APIN));
         }
         #endregion // COMMUNICATION
 
@@ -372,8 +372,8 @@ namespace FenteVo.IBNTConfig.Configuration
                 return 0;
 
             TCustomIBCommObj lStartCO = GetStartFWWriteCO(APart);
-            TCustomIBCommObj lPageCO = GetComObjByNum((ushort)TCONums.FWPage);
-            TCustomIBCommObj lEndPageCO = GetComObjByNum((ushort)TCONums.FWProgEnd);
+            TCustomIBCommObj lPageCO = GetComObjByNum((ushort)TCONums.BlockWrite);
+            TCustomIBCommObj lEndPageCO = GetComObjByNum((ushort)TCONums.EndProg);
             TCustomIBCommObj lCurCO;
 
             byte[] lDataArr;
@@ -432,7 +432,7 @@ namespace FenteVo.IBNTConfig.Configuration
         /// <returns></returns>
         public int QueueBlockFirmwareData(FileStream AFileStream, ref TFWUpdate AFWUpdate)
         {
-            TCustomIBCommObj lCO = GetComObjByNum((ushort)TCONums.GSMUpdateBlock);
+            TCustomIBCommObj lCO = GetComObjByNum((ushort)TCONums.GSMUpdateFW);
             byte[] lData;
             int lBlockSize;
             int lDataRead =0;

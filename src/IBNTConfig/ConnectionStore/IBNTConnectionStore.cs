@@ -143,7 +143,7 @@ namespace FenteVo.IBNTConfig.ConnectionStore
                     if (AItem.Trim() == "") { return; }
 
                     //Item not found - ADD item to begin of list
-                    TStrListItem li = new TStrListItem(AItem);
+                    TStrListItem li = new TStrListItem(AItem, 0);
                     AList.Insert(0, li);
 
                     //if count > MaxItems -> remove extra items

@@ -1,6 +1,5 @@
 using System;
 using System.Windows;
-using FenteVo.IBNTConfig.RemoteLog;
 using FenteVo.IBNTConfig.Utils;
 
 namespace FenteVo.IBNTConfig.Configuration.ComObjects

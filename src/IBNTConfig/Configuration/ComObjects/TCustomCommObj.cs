@@ -114,7 +114,7 @@ namespace FenteVo.IBNTConfig.Configuration.ComObjects
                 return TCOType.Unsigned8;
 
             else if (AType == "StrList")
-                return TCOType.Unsigned8;
+                return TCOType.StrList;
 
             else 
                 throw new ArgumentException("Unknown ComObj Type");
