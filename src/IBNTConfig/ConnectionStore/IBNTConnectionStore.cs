@@ -195,3 +195,144 @@ namespace FenteVo.IBNTConfig.ConnectionStore
     }
 }
 #endregion
+
+#region TIBNTAirgateConStore
+namespace FenteVo.IBNTConfig.ConnectionStore
+{
+    public class TIBNTAirgateConStore : TIBNTEthernetConStore
+    {
+        public TStrList AirGateIDList { get; protected set; }
+
+        public TIBNTAirgateConStore()
+        {
+            AirGateIDList = new TStrList();
+            ConType = TCommunicationType.ctAirgate;
+        }
+
+        public override void AddConnection(int AIdx, string AIP, string AID)
+        {
+            base.AddConnection(AIdx, AIP, AID);
+
+            UpdateConList(AirGateIDList, AID, MaxItems);
+        }
+
+        public override void SaveToXMLNode(XmlNode AXmlNode)
+        {
+            base.SaveToXMLNode(AXmlNode);   //-- Index and IPList
+
+            XmlNode xNodeID = AXmlNode.OwnerDocument.CreateElement(TIBNTStrings.xn_AgIDList);
+            AXmlNode.AppendChild(xNodeID);
+            AirGateIDList.SaveToXMLNode(xNodeID);
+        }
+
+        public override void LoadFromXMLNode(XmlNode AXmlNode)
+        {
+            base.LoadFromXMLNode(AXmlNode); //-- Index and IPList
+
+            XmlNode xNodeID = AXmlNode.SelectSingleNode(TIBNTStrings.xn_AgIDList);
+
+            if (xNodeID != null)
+                AirGateIDList.LoadFromXMLNode(xNodeID);
+        }
+    }
+}
+#endregion
+
+#region TIBNTConnStoreList
+namespace FenteVo.IBNTConfig.ConnectionStore
+{
+    /// <summary>
+    /// IBNTSettings.xml: Settings/StartWnd/ConnectionList (attributes version and connection, the
+    /// last used type) holding one Connection element per store.
+    /// </summary>
+    public class TIBNTConnStoreList
+    {
+        private const int FileVersion = 1;
+
+        // indexed by TCommunicationType (ctDirect 0, ctEthernet 1, ctAirgate 2)
+        private readonly TIBNTCustomConStore[] FStores =
+            { new TIBNTDirectConStore(), new TIBNTEthernetConStore(), new TIBNTAirgateConStore() };
+
+        public TCommunicationType ActiveConnType { get; set; }
+
+        public TIBNTDirectConStore GetDirectConnStore()
+        {
+            return (TIBNTDirectConStore)FStores[(int)TCommunicationType.ctDirect];
+        }
+
+        public TIBNTEthernetConStore GetEthernetConnStore()
+        {
+            return (TIBNTEthernetConStore)FStores[(int)TCommunicationType.ctEthernet];
+        }
+
+        public TIBNTAirgateConStore GetAirgateConnStore()
+        {
+            return (TIBNTAirgateConStore)FStores[(int)TCommunicationType.ctAirgate];
+        }
+
+        public void StoreConnection(TCommunicationType AType, int AIdx, string AIP, string AID)
+        {
+            ActiveConnType = AType;
+            FStores[(int)AType].AddConnection(AIdx, AIP, AID);
+        }
+
+        public bool SaveToFile(string AXMLFileName)
+        {
+            XmlDocument doc = new XmlDocument();
+            XmlNode xNodeList = TUtils.XmlGeneratePathElements(doc, null,
+                TIBNTStrings.xn_Setings + "/" + TIBNTStrings.xn_StartWnd + "/" + TIBNTStrings.xn_ConnectionList);
+            TUtils.XmlNodeAddAttr(xNodeList, TIBNTStrings.xa_version, FileVersion.ToString());
+            TUtils.XmlNodeAddAttr(xNodeList, TIBNTStrings.xa_connection, TIBNTCustomConStore.ConTypeToStr(ActiveConnType));
+
+            foreach (TIBNTCustomConStore lStore in FStores)
+            {
+                XmlNode xNodeCon = doc.CreateElement(TIBNTStrings.xn_Connection);
+                xNodeList.AppendChild(xNodeCon);
+                lStore.SaveToXMLNode(xNodeCon);
+            }
+
+            try
+            {
+                doc.Save(AXMLFileName);
+                return true;
+            }
+            catch
+            {
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// An unreadable file or unknown type name returns false; the stores read so far keep
+        /// their new contents.
+        /// </summary>
+        public bool LoadFromFile(string AXMLFileName)
+        {
+            try
+            {
+                XmlDocument doc = new XmlDocument();
+                doc.XmlResolver = null;
+                doc.Load(AXMLFileName);
+
+                XmlNode xNodeList = doc.SelectSingleNode("/" + TIBNTStrings.xn_Setings + "/" +
+                    TIBNTStrings.xn_StartWnd + "/" + TIBNTStrings.xn_ConnectionList);
+
+                string lType = "";
+                if (TUtils.XmlNodeGetAttrValue(xNodeList, TIBNTStrings.xa_connection, ref lType))
+                    ActiveConnType = TIBNTCustomConStore.StrToConType(lType);
+
+                foreach (XmlNode xn in xNodeList.SelectNodes(TIBNTStrings.xn_Connection))
+                {
+                    if (TUtils.XmlNodeGetAttrValue(xn, TIBNTStrings.xa_type, ref lType))
+                        FStores[(int)TIBNTCustomConStore.StrToConType(lType)].LoadFromXMLNode(xn);
+                }
+                return true;
+            }
+            catch
+            {
+            }
+            return false;
+        }
+    }
+}
+#endregion
