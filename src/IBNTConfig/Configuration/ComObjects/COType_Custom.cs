@@ -88,6 +88,26 @@ namespace FenteVo.IBNTConfig.Configuration.ComObjects
         {
             return null;
         }
+
+        /// <summary>
+        /// The number (an empty text is 0) as DataLen little-endian bytes.
+        /// </summary>
+        public override byte[] StringValueToBytes(string AValue)
+        {
+            int lVal = (AValue == "") ? 0 : System.Convert.ToInt32(AValue);
+            var lRes = new byte[DataLen];
+            System.Buffer.BlockCopy(System.BitConverter.GetBytes(lVal), 0, lRes, 0, DataLen);
+            return lRes;
+        }
+
+        protected override string ByteValueAsDefautString(byte[] AValue)
+        {
+            var lBuffer = new byte[4];
+            System.Buffer.BlockCopy(AValue, 0, lBuffer, 0, DataLen);
+            // Shifting the top byte into bit 31 and back extends its sign.
+            int lShift = 32 - 8 * DataLen;
+            return ((System.BitConverter.ToInt32(lBuffer, 0) << lShift) >> lShift).ToString();
+        }
     }
     #endregion // INT_BASE
 

@@ -21,5 +21,25 @@ namespace FenteVo.IBNTConfig.Configuration.ComObjects
             }
             return null;
         }
+
+        /// <summary>
+        /// The item text where a StrList is set, else the number (an empty text is 0), as DataLen
+        /// little-endian bytes.
+        /// </summary>
+        public override byte[] StringValueToBytes(string AValue)
+        {
+            uint lVal = (StrList != null) ? StrList.GetValByStr(AValue) : ((AValue == "") ? 0 : Convert.ToUInt32(AValue));
+            var lRes = new byte[DataLen];
+            System.Buffer.BlockCopy(BitConverter.GetBytes(lVal), 0, lRes, 0, DataLen);
+            return lRes;
+        }
+
+        protected override string ByteValueAsDefautString(byte[] AValue)
+        {
+            var lBuffer = new byte[4];
+            System.Buffer.BlockCopy(AValue, 0, lBuffer, 0, DataLen);
+            uint lVal = BitConverter.ToUInt32(lBuffer, 0);
+            return (StrList != null) ? StrList.GetStrByVal(lVal) : lVal.ToString();
+        }
     }
 }
