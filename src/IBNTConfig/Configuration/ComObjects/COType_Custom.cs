@@ -72,6 +72,26 @@ namespace FenteVo.IBNTConfig.Configuration.ComObjects
         }
 
         protected abstract string ByteValueAsDefautString(byte[] AValue);
+
+        /// <summary>
+        /// The value as DataLen little-endian bytes; higher bytes are dropped.
+        /// </summary>
+        protected byte[] NumberToBytes(uint AValue)
+        {
+            var lRes = new byte[DataLen];
+            System.Buffer.BlockCopy(System.BitConverter.GetBytes(AValue), 0, lRes, 0, DataLen);
+            return lRes;
+        }
+
+        /// <summary>
+        /// DataLen little-endian bytes as an unsigned 32-bit number.
+        /// </summary>
+        protected uint BytesToNumber(byte[] AValue)
+        {
+            var lBuffer = new byte[4];
+            System.Buffer.BlockCopy(AValue, 0, lBuffer, 0, DataLen);
+            return System.BitConverter.ToUInt32(lBuffer, 0);
+        }
     }
 
     /// <summary>
@@ -94,19 +114,14 @@ namespace FenteVo.IBNTConfig.Configuration.ComObjects
         /// </summary>
         public override byte[] StringValueToBytes(string AValue)
         {
-            int lVal = (AValue == "") ? 0 : System.Convert.ToInt32(AValue);
-            var lRes = new byte[DataLen];
-            System.Buffer.BlockCopy(System.BitConverter.GetBytes(lVal), 0, lRes, 0, DataLen);
-            return lRes;
+            return NumberToBytes((uint)((AValue == "") ? 0 : System.Convert.ToInt32(AValue)));
         }
 
         protected override string ByteValueAsDefautString(byte[] AValue)
         {
-            var lBuffer = new byte[4];
-            System.Buffer.BlockCopy(AValue, 0, lBuffer, 0, DataLen);
             // Shifting the top byte into bit 31 and back extends its sign.
             int lShift = 32 - 8 * DataLen;
-            return ((System.BitConverter.ToInt32(lBuffer, 0) << lShift) >> lShift).ToString();
+            return (((int)BytesToNumber(AValue) << lShift) >> lShift).ToString();
         }
     }
     #endregion // INT_BASE

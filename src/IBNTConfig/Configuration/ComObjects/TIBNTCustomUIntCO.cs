@@ -28,17 +28,12 @@ namespace FenteVo.IBNTConfig.Configuration.ComObjects
         /// </summary>
         public override byte[] StringValueToBytes(string AValue)
         {
-            uint lVal = (StrList != null) ? StrList.GetValByStr(AValue) : ((AValue == "") ? 0 : Convert.ToUInt32(AValue));
-            var lRes = new byte[DataLen];
-            System.Buffer.BlockCopy(BitConverter.GetBytes(lVal), 0, lRes, 0, DataLen);
-            return lRes;
+            return NumberToBytes((StrList != null) ? StrList.GetValByStr(AValue) : ((AValue == "") ? 0 : Convert.ToUInt32(AValue)));
         }
 
         protected override string ByteValueAsDefautString(byte[] AValue)
         {
-            var lBuffer = new byte[4];
-            System.Buffer.BlockCopy(AValue, 0, lBuffer, 0, DataLen);
-            uint lVal = BitConverter.ToUInt32(lBuffer, 0);
+            uint lVal = BytesToNumber(AValue);
             return (StrList != null) ? StrList.GetStrByVal(lVal) : lVal.ToString();
         }
     }
