@@ -1,6 +1,7 @@
 // Stands in for the InteliComServer COM server (InteliComServer.dll, CLSID
 // {BDA27DF9-BE9F-4BD1-B130-CCD4287F1AD9}) and the IB-NT module behind it, which cannot be had here.
 // A plain in-memory module: written values are kept and read back, unwritten objects read as zeros.
+// Its SIM starts locked: SimPinStat reads 1 (PIN required) until a PIN is written to UnlockSIM.
 // Results come as IInteliComServerMainEvents calls on the advised sink, from the server's own
 // thread, found by name on the sink's interface as IDispatch would (the interface is declared in
 // the program, which this assembly cannot reference).
@@ -18,7 +19,9 @@ namespace InteliComServer
   public class InteliComServerMain
   {
     // TCONums (src/IBNTConfig/Configuration/ComObjects/TCommObjectsEnumerations.cs)
-    private const int AccesCodeVerify = 1, AccesCodeChange = 2, GSMUpdateFW = 83;
+    private const int AccesCodeVerify = 1, AccesCodeChange = 2, SimPinStat = 58, UnlockSIM = 59, GSMUpdateFW = 83;
+    // SimPinStat values (src/IBNTConfig/IBNTCommObjDef.xml)
+    private const byte PinReady = 0, PinRequired = 1;
     // ResultCodes, ErrorCodes, StateCodes (src/ReturnCode.cs)
     private const int rcOK = 0, rcAlreadyConnected = 1, rcAlreadyDisconnected = 2, rcInvalidCOM = 3,
       rcNoAddress = 8, rcResolveError = 9;
@@ -37,6 +40,7 @@ namespace InteliComServer
     private object FSink;
     private volatile bool FConnected;
     private bool FGSMUpdateStarted;
+    private byte FSimPinStat = PinRequired;
 
     /// <summary>
     /// The data of the last read, valid when its OnReadCommObjResult reported OK.
@@ -122,6 +126,8 @@ namespace InteliComServer
         byte[] LValue;
         if ((ANum == GSMUpdateFW) && FGSMUpdateStarted)
           LData[0] = GSMU_E_OK;
+        else if (ANum == SimPinStat)
+          LData[0] = FSimPinStat;
         else if (FValues.TryGetValue(ANum, out LValue))
           Array.Copy(LValue, LData, Math.Min(ALen, LValue.Length));
         ReadData = LData;
@@ -131,7 +137,8 @@ namespace InteliComServer
 
     /// <summary>
     /// Answers with OnWriteCommObjResult. AccesCodeVerify is checked against the password last
-    /// written to AccesCodeChange; GSMUpdateFW takes the start value and the update blocks.
+    /// written to AccesCodeChange; a PIN written to UnlockSIM unlocks the SIM; GSMUpdateFW takes the
+    /// start value and the update blocks.
     /// </summary>
     public void WriteCommObj(int ANum, byte[] AData)
     {
@@ -144,6 +151,9 @@ namespace InteliComServer
           case AccesCodeVerify:
             FValues.TryGetValue(AccesCodeChange, out LPassword);
             return (AsPassword(LData) == AsPassword(LPassword)) ? ecOK : ecBadPassword;
+          case UnlockSIM:
+            FSimPinStat = PinReady;
+            break;
           case GSMUpdateFW:
             FGSMUpdateStarted |= (LData.Length == 4) && (BitConverter.ToUInt32(LData, 0) == StartGSMUpdate);
             return ecOK;

@@ -158,11 +158,16 @@ namespace FenteVo.IBNTConfig.Communication
       SetFWWriting(false);
     }
 
+    /// <summary>
+    /// Starting the firmware mode empties the firmware queue; ending it keeps what is queued, such
+    /// as a cellular update's closing block, which is still sent.
+    /// </summary>
     private void SetFWWriting(bool AActive)
     {
       lock (FLock)
       {
-        FFWQueue.Clear();
+        if (AActive)
+          FFWQueue.Clear();
         IsFWWritingActivate = AActive;
       }
     }
