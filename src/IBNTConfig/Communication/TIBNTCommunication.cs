@@ -148,28 +148,25 @@ namespace FenteVo.IBNTConfig.Communication
         Monitor.PulseAll(FLock);
     }
 
-    public void InitWriteFW()
-    {
-      SetFWWriting(true);
-    }
-
-    public void CancelWriteFW()
-    {
-      SetFWWriting(false);
-    }
-
     /// <summary>
-    /// Starting the firmware mode empties the firmware queue; ending it keeps what is queued, such
-    /// as a cellular update's closing block, which is still sent.
+    /// Starts the firmware mode with an empty firmware queue.
     /// </summary>
-    private void SetFWWriting(bool AActive)
+    public void InitWriteFW()
     {
       lock (FLock)
       {
-        if (AActive)
-          FFWQueue.Clear();
-        IsFWWritingActivate = AActive;
+        FFWQueue.Clear();
+        IsFWWritingActivate = true;
       }
+    }
+
+    /// <summary>
+    /// Ends the firmware mode and keeps what is queued, such as a cellular update's closing block,
+    /// which is still sent.
+    /// </summary>
+    public void CancelWriteFW()
+    {
+      IsFWWritingActivate = false;
     }
 
     public TCustomRequest RecieveProcessedRequest()
