@@ -958,15 +958,17 @@ namespace FenteVo.IBNTConfig
         return false;
       }
 
+      bool LChangedBefore = IBNTConfig.ConfigChangedByUser;
       IBNTConfig.ConfigChangedByUser = true;
 
       switch ((TCONums)AComObj.Num)
       {
-        // Changing the controller address does not change the configuration. The details of the
+        // Changing the controller address does not change the configuration, so it keeps any
+        // earlier unsaved change. The details of the
         // object numbered 55, the object numbered 56 and the object numbered 54 are marked unread
         // until the new controller answers.
         case TCONums.ControllerAddr:
-          IBNTConfig.ConfigChangedByUser = false;
+          IBNTConfig.ConfigChangedByUser = LChangedBefore;
           lblStatusCtrlConnectedVal.Content = "";
           SetCOUnread(IBNTConfig.GetComObjByNum(55));
           SetCOUnread(IBNTConfig.GetComObjByNum(56));
@@ -1804,6 +1806,7 @@ namespace FenteVo.IBNTConfig
     private void ResetProgress()
     {
       tssPBProgress.Minimum = 0;
+      tssPBProgress.Maximum = 0;
       tssPBProgress.Value = 0;
 
       tssLblProgress.Content = "0%";
@@ -2297,7 +2300,7 @@ namespace FenteVo.IBNTConfig
       {
         System.Windows.MessageBox.Show(Properties.Resources.rs_strAD_OnlyUSBAllowed, TIBNTStrings.GetTitleError(), MessageBoxButton.OK, MessageBoxImage.Hand);
         ARequest.IBCommObj.LastComError = ErrorCodes.OK;
-        EndCellularUpdate(TCellularError.GSMU_E_OK);
+        EndCellularUpdate(TCellularError.GSMU_E_RETRY);
       }
       else
       { 
@@ -2474,7 +2477,8 @@ namespace FenteVo.IBNTConfig
         default:
           LMsg = String.Format(Properties.Resources.rs_strErrDuringUpd, AError.ToString());
           break;
-        // RETRY and BUSY are not final results, so no message is shown for them.
+        // RETRY and BUSY are not final results, so no message is shown for them. RETRY also ends an
+        // update the module refused, whose message is already shown.
         case TCellularError.GSMU_E_RETRY:
         case TCellularError.GSMU_E_BUSY:
           break;

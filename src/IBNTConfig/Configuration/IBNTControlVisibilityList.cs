@@ -66,11 +66,12 @@ namespace FenteVo.IBNTConfig.Configuration
         /// <param name="ctrls">Simple value</param>
         public void AddControls(params Control[] ctrls)
         {
-            // Each added control takes the list's current visibility straight away.
+            // Each added control takes the list's current visibility straight away, a hidden
+            // TabItem collapsed as in SetControlVisibility.
             foreach (Control ctrl in ctrls)
             {
                     Add(ctrl);
-                    ctrl.Visibility = ControlVisibility;
+                    ctrl.Visibility = (ctrl is TabItem && ControlVisibility == Visibility.Hidden) ? Visibility.Collapsed : ControlVisibility;
             }
         }
 

@@ -238,6 +238,7 @@ namespace FenteVo.IBNTConfig.Utils
           Key = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Classes\\Wow6432Node\\CLSID\\" + ProgId + "\\InprocServer32");
         // Any failure here, including neither key existing, returns false.
         dllPath = Key.GetValue(null);
+        Key.Close();
       }
       catch (Exception)
       {

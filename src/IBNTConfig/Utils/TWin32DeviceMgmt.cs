@@ -95,7 +95,7 @@ namespace FenteVo.IBNTConfig.Utils
 			// DIGCF_DEVICEINTERFACE returns only devices present now.
 			Guid guidComPorts = new Guid(GUID_DEVINTERFACE_SERENUM_BUS_ENUMERATOR);
 			IntPtr hDevInfoSet = SetupDiGetClassDevs(ref guidComPorts, 0, IntPtr.Zero, DIGCF_PRESENT);
-			if (hDevInfoSet == IntPtr.Zero)
+			if (hDevInfoSet == new IntPtr(-1))
 				throw new Exception("Failed to get device information set for the COM ports");
 			try
 			{
@@ -150,9 +150,9 @@ namespace FenteVo.IBNTConfig.Utils
 			int idx = desc.LastIndexOf('(');
 			// For "USB Serial Port (COM3)", decsription is "USB Serial Port" (idx - 1 drops the
 			// space) and name is "COM3". LastIndexOf keeps earlier parentheses inside the
-			// description.
-			ADI.decsription = desc.Substring(0, idx - 1);
-			ADI.name = desc.Substring(idx).Trim(new char[] { ' ', ')', '(' });
+			// description. Without a parenthesis, the whole text is the name.
+			ADI.decsription = desc.Substring(0, Math.Max(idx - 1, 0));
+			ADI.name = desc.Substring(Math.Max(idx, 0)).Trim(new char[] { ' ', ')', '(' });
 		}
 	}
 }
