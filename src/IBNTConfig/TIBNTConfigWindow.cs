@@ -510,13 +510,13 @@ namespace FenteVo.IBNTConfig
     }
 
     /// <summary>
-    /// The object numbered 55 and the object numbered 54 are reset to unread so that no values of a
+    /// The controller's application type and ID string are reset to unread so that no values of a
     /// previous controller remain shown.
     /// </summary>
     private void OnControllerCtrlSerNumError(TCustomRequest ARequest)
     {
-      SetCOUnread(IBNTConfig.GetComObjByNum(55));
-      SetCOUnread(IBNTConfig.GetComObjByNum(54));
+      SetCOUnread(IBNTConfig.GetComObjByNum(TCONums.ControllerAppType));
+      SetCOUnread(IBNTConfig.GetComObjByNum(TCONums.ControllerIDString));
 
       CheckStatusBarErrValidity();
 
@@ -756,7 +756,7 @@ namespace FenteVo.IBNTConfig
     }
 
     /// <summary>
-    /// Fills the list of the object at index 43 from the received network list. If the current
+    /// Fills the list of the Net object from the received network list. If the current
     /// value is not among the received items, it is added so the combo can still show it: 0 appears
     /// as Automatic, and any other value as its number. The value is read as UInt32 and needs at
     /// least 4 bytes of data.
@@ -964,15 +964,14 @@ namespace FenteVo.IBNTConfig
       switch ((TCONums)AComObj.Num)
       {
         // Changing the controller address does not change the configuration, so it keeps any
-        // earlier unsaved change. The details of the
-        // object numbered 55, the object numbered 56 and the object numbered 54 are marked unread
-        // until the new controller answers.
+        // earlier unsaved change. The controller's application type, serial number and ID string
+        // are marked unread until the new controller answers.
         case TCONums.ControllerAddr:
           IBNTConfig.ConfigChangedByUser = LChangedBefore;
           lblStatusCtrlConnectedVal.Content = "";
-          SetCOUnread(IBNTConfig.GetComObjByNum(55));
-          SetCOUnread(IBNTConfig.GetComObjByNum(56));
-          SetCOUnread(IBNTConfig.GetComObjByNum(54));
+          SetCOUnread(IBNTConfig.GetComObjByNum(TCONums.ControllerAppType));
+          SetCOUnread(IBNTConfig.GetComObjByNum(TCONums.ControllerSerialNum));
+          SetCOUnread(IBNTConfig.GetComObjByNum(TCONums.ControllerIDString));
           CheckStatusBarErrValidity();
           break;
       }
@@ -986,7 +985,7 @@ namespace FenteVo.IBNTConfig
     {
       bool LIsValid = true;
 
-      LIsValid = ((AComObj.LastComError == 0) || (AComObj.LastComError == ErrorCodes.NotObject));
+      LIsValid = ((AComObj.LastComError == ErrorCodes.OK) || (AComObj.LastComError == ErrorCodes.NotObject));
       return LIsValid;
     }
 
@@ -1240,8 +1239,8 @@ namespace FenteVo.IBNTConfig
               InitCustomObject(cbNetwork, LComObj);
               break;
             case TCONums.NetList:
-              // The list for NetList is the object at index 43, not a control.
-              int LComObjIndex = IBNTConfig.CommObjects.IndexOf((ushort)43);
+              // The list for NetList is the Net object, not a control.
+              int LComObjIndex = IBNTConfig.CommObjects.IndexOf((ushort)TCONums.Net);
               if (LComObjIndex != -1)
               {
                 InitCustomObject(IBNTConfig.CommObjects[LComObjIndex], LComObj);

@@ -76,14 +76,14 @@ namespace FenteVo.IBNTConfig
                     return;
                 if (ICSInfo.FileMajorPart == 1 && (ICSInfo.FileMajorPart == 1 && ICSInfo.FileMinorPart < 4))
                 {
-                    MessageBox.Show(string.Format(Properties.Resources.rs_dlgTextBadICSVer, "InteliComServer.dll", ICSInfo.FileMajorPart, ICSInfo.FileMinorPart) + "\r\n" + Properties.Resources.rs_strReinstallSoft,
+                    MessageBox.Show(string.Format(Properties.Resources.rs_dlgTextBadICSVer, TIBNTStrings.ICSFile, ICSInfo.FileMajorPart, ICSInfo.FileMinorPart) + "\r\n" + Properties.Resources.rs_strReinstallSoft,
                             TIBNTStrings.GetTitleSystemError(), MessageBoxButton.OK, MessageBoxImage.Hand);
                     return;
                 }
             }
             else 
             {
-                MessageBox.Show(string.Format(Properties.Resources.rs_dlgTextXXXNotRegistered, "InteliComServer.dll") + "\r\n" + Properties.Resources.rs_strReinstallSoft,
+                MessageBox.Show(string.Format(Properties.Resources.rs_dlgTextXXXNotRegistered, TIBNTStrings.ICSFile) + "\r\n" + Properties.Resources.rs_strReinstallSoft,
                                         TIBNTStrings.GetTitleSystemError(), MessageBoxButton.OK, MessageBoxImage.Hand);                    
                 return;
             }
@@ -106,19 +106,19 @@ namespace FenteVo.IBNTConfig
             Directory.CreateDirectory(TIBNTPath.GetIBNTAppDataFldr());
             Directory.CreateDirectory(TIBNTPath.GetIBNTDocFldr());
 
-            string defFileName = TIBNTPath.GetExeDir() + "\\" + "IBNTCommObjDef.xml";
+            string defFileName = TIBNTPath.GetExeDir() + "\\" + TIBNTStrings.xmlCODef;
             if (!File.Exists(defFileName))
             {
                 defFileName = TUtils.GetCommObjDefFileName();
                 if (!File.Exists(defFileName))
                 {
-                    MessageBox.Show(string.Format(Properties.Resources.rs_dlgTextFWFileNoExists, "IBNTCommObjDef.xml"), TIBNTStrings.GetTitleSystemError(), MessageBoxButton.OK, MessageBoxImage.Hand);
+                    MessageBox.Show(string.Format(Properties.Resources.rs_dlgTextFWFileNoExists, TIBNTStrings.xmlCODef), TIBNTStrings.GetTitleSystemError(), MessageBoxButton.OK, MessageBoxImage.Hand);
                     return;
                 }
             }
             if (!IBNTConfig.CommObjects.LoadDescrFromXML(defFileName, true))
             {
-                MessageBox.Show(string.Format(Properties.Resources.rs_dlgTextCODefXMLError, "IBNTCommObjDef.xml"), TIBNTStrings.GetTitleSystemError(), MessageBoxButton.OK, MessageBoxImage.Hand);
+                MessageBox.Show(string.Format(Properties.Resources.rs_dlgTextCODefXMLError, TIBNTStrings.xmlCODef), TIBNTStrings.GetTitleSystemError(), MessageBoxButton.OK, MessageBoxImage.Hand);
                 return;
             }
 
@@ -178,7 +178,7 @@ namespace FenteVo.IBNTConfig
                             // The password is written as a fixed 32-byte buffer of its ASCII
                             // bytes. Characters outside ASCII become '?', and how longer passwords
                             // are cut is up to TUtils.UpdateBytesArray.
-                            byte[] PasswBuffer = new byte[32];
+                            byte[] PasswBuffer = new byte[TComObjLen.LongStrLen];
                             TUtils.UpdateBytesArray(System.Text.Encoding.ASCII.GetBytes(GetPassword()), PasswBuffer);
                             IBNTConfig.CreateRequestNumAndSend(TAccesType.Write, TCONums.AccesCodeVerify, PasswBuffer);
                             break;
@@ -385,12 +385,12 @@ namespace FenteVo.IBNTConfig
             {
                 case FenteVo.Communication.InteliComServer.TCommunicationType.ctEthernet:
                     LIPConbox = cbIPAddress;
-                    defaultPort = 23;
+                    defaultPort = TIBNTConst.DefaultIBPort;
                     break;
                 case FenteVo.Communication.InteliComServer.TCommunicationType.ctAirgate:
                     LIPConbox = cbAirGateIP;
                     IBNTConfig.CommUnit.AirGateIBIdent = cbAirGateID.Text.Trim();
-                    defaultPort = 44445;
+                    defaultPort = TIBNTConst.DefaultAirGatePort;
                     break;
                 default: //ctDirect
                     // Reached for every type other than Ethernet and AirGate, so the type is
@@ -482,7 +482,7 @@ namespace FenteVo.IBNTConfig
                 // Only devices whose name begins with "COM" are listed, with the number after
                 // "COM" as the item value, e.g. "COM7" gives 7. Remove(3) throws if a name is
                 // shorter than three characters.
-                if (COMInfo.name.Remove(3) == "COM")
+                if (COMInfo.name.Remove(3) == TIBNTStrings.strCOM)
                     cbCOMList.Items.Add(new TStrListItem(COMInfo.name + " - " + COMInfo.decsription,
                          Convert.ToUInt32(COMInfo.name.Remove(0, 3))));
             }
@@ -679,7 +679,7 @@ namespace FenteVo.IBNTConfig
                 IBNTConfig.CommUnit.CloseConnection(false);
                 // The timeout is reported through the normal result path, with the unit's state
                 // deciding the outcome once the connection has been closed.
-                OnOpenConnectionResult(10);
+                OnOpenConnectionResult((int)ResultCodes.ConnectError);
             }
         }
 
@@ -697,7 +697,7 @@ namespace FenteVo.IBNTConfig
                 // When the discovery dialog cannot be created, the process is later killed in
                 // Window_Closed instead of shutting down normally.
                 MustForceKill = true;
-                MessageBox.Show(string.Format(Properties.Resources.rs_strDiscoDLLNotFound, "FenteVo.Communication.Core.dll"), TIBNTStrings.GetTitleError(), MessageBoxButton.OK, MessageBoxImage.Hand);
+                MessageBox.Show(string.Format(Properties.Resources.rs_strDiscoDLLNotFound, TIBNTStrings.DiscoDLL), TIBNTStrings.GetTitleError(), MessageBoxButton.OK, MessageBoxImage.Hand);
             }
         }
 

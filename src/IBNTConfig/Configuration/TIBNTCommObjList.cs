@@ -275,7 +275,7 @@ namespace FenteVo.IBNTConfig.Configuration
             root.AppendChild(_cc);
 
             // (4) Create row with version
-            TUtils.XmlNodeAddAttr(_cc, "version", (0).ToString());
+            TUtils.XmlNodeAddAttr(_cc, "version", TIBNTConst.DataVersion.ToString());
            
 
             // (5) Fill all controlers one by one

@@ -188,7 +188,7 @@ namespace FenteVo.IBNTConfig.Configuration
             // This goes through the firmware queue, which skips the access, version and length
             // checks of CreateRequest. The fixed value is sent as four bytes in BitConverter
             // order, and a read of the same object follows at once to get the update status.
-            CreateAndSendWriteFWRequest(TCONums.GSMUpdateFW, BitConverter.GetBytes((uint)(0x87654321)));
+            CreateAndSendWriteFWRequest(TCONums.GSMUpdateFW, BitConverter.GetBytes(TIBNTConst.StartGSMUpdateFW));
             SendGSMUpdateFWStatusCheck();
         }
 

@@ -92,8 +92,8 @@ namespace FenteVo.IBNTConfig.ConnectionStore
 
             //-- delete all stream contain 
             AXmlNode.RemoveAll();
-            TUtils.XmlNodeAddAttr(AXmlNode, "type", TIBNTCustomConStore.ConTypeToStr(ConType));
-            TUtils.XmlNodeAddAttr(AXmlNode, "index", Index.ToString());
+            TUtils.XmlNodeAddAttr(AXmlNode, TIBNTStrings.xa_type, TIBNTCustomConStore.ConTypeToStr(ConType));
+            TUtils.XmlNodeAddAttr(AXmlNode, TIBNTStrings.xa_index, Index.ToString());
         }
 
         public override void LoadFromXMLNode(XmlNode AXmlNode)
@@ -103,10 +103,10 @@ namespace FenteVo.IBNTConfig.ConnectionStore
             {
                 // Unknown attributes are skipped; an unknown type name throws from StrToConType
                 // and stops the load.
-                if (xa.Name == "type")
+                if (xa.Name == TIBNTStrings.xa_type)
                     ConType = StrToConType(xa.Value);
 
-                else if (xa.Name == "index")
+                else if (xa.Name == TIBNTStrings.xa_index)
                     Index = Convert.ToInt32(xa.Value);
             }
         }
@@ -176,7 +176,7 @@ namespace FenteVo.IBNTConfig.ConnectionStore
             // or it would be wiped.
             base.SaveToXMLNode(AXmlNode);   //-- to save Index, params, etc.
 
-            XmlNode xNodeIP = AXmlNode.OwnerDocument.CreateElement("IPList");
+            XmlNode xNodeIP = AXmlNode.OwnerDocument.CreateElement(TIBNTStrings.xn_IPList);
             AXmlNode.AppendChild(xNodeIP);
             IPList.SaveToXMLNode(xNodeIP);
         }
@@ -185,7 +185,7 @@ namespace FenteVo.IBNTConfig.ConnectionStore
         {
             base.LoadFromXMLNode(AXmlNode); //-- to load Index, params, etc.
 
-                XmlNode xNodeIP = AXmlNode.SelectSingleNode("IPList");
+                XmlNode xNodeIP = AXmlNode.SelectSingleNode(TIBNTStrings.xn_IPList);
 
             // Older files without an IPList child still load, and the address list in memory is
             // left as it was.

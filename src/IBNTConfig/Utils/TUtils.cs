@@ -270,17 +270,17 @@ namespace FenteVo.IBNTConfig.Utils
 
     public static string GetSettingsFileName()
     {
-      return System.IO.Path.Combine(TIBNTPath.GetIBNTAppDataFldr(), "IBNTSettings.xml");
+      return System.IO.Path.Combine(TIBNTPath.GetIBNTAppDataFldr(), TIBNTStrings.xmlSettings);
     }
 
     public static string GetCommObjDefFileName()
     {
-      return System.IO.Path.Combine(TIBNTPath.GetIBNTAppDataFldr(), "IBNTCommObjDef.xml");
+      return System.IO.Path.Combine(TIBNTPath.GetIBNTAppDataFldr(), TIBNTStrings.xmlCODef);
     }
 
     public static string GetHelpFileName()
     {
-      return System.IO.Path.Combine(TIBNTPath.GetCtrlHelpFldr(), "InternetBridge-NT.chm");
+      return System.IO.Path.Combine(TIBNTPath.GetCtrlHelpFldr(), TIBNTStrings.IBNTHelpFile);
     }
 
     public static void ShowHelp()

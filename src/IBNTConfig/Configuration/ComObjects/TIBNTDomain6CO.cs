@@ -11,7 +11,7 @@ namespace FenteVo.IBNTConfig.Configuration.ComObjects
 
         public override int GetDataLen()
         {
-            return 6;
+            return TComObjLen.Domain6Len;
         }
     }
 }

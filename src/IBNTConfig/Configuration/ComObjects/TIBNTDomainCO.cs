@@ -15,7 +15,7 @@ namespace FenteVo.IBNTConfig.Configuration.ComObjects
             {
                 return FUntypedDataLen;
             }
-            return 512;
+            return TComObjLen.DomainLen;
         }
 
         protected override void SetUntypedDataLen(int AValue)
