@@ -632,7 +632,7 @@ namespace FenteVo.IBNTConfig
       }
       else if (AObject is System.Windows.Controls.ComboBox)
       {
-        (AObject as System.Windows.Controls.ComboBox).ItemsSource = AComObj.StrList; ;
+        (AObject as System.Windows.Controls.ComboBox).ItemsSource = AComObj.StrList;
       }
       else if (AObject is TCustomIBCommObj)
       {
@@ -983,10 +983,7 @@ namespace FenteVo.IBNTConfig
 
     private bool GetComObjState(TCustomIBCommObj AComObj)
     {
-      bool LIsValid = true;
-
-      LIsValid = ((AComObj.LastComError == ErrorCodes.OK) || (AComObj.LastComError == ErrorCodes.NotObject));
-      return LIsValid;
+      return ((AComObj.LastComError == ErrorCodes.OK) || (AComObj.LastComError == ErrorCodes.NotObject));
     }
 
     /// <summary>
@@ -1018,7 +1015,7 @@ namespace FenteVo.IBNTConfig
             == MessageBoxResult.No;
           if (LCancel == false)
           {
-            byte[] Data0 = new byte[] { (byte)0 };
+            byte[] Data0 = new byte[] { 0 };
             IBNTConfig.CreateRequestNumAndSend(TAccesType.Write, LComObj.Num, Data0);
           }
         }
@@ -2146,7 +2143,7 @@ namespace FenteVo.IBNTConfig
       if (System.Windows.MessageBox.Show(Properties.Resources.rs_dlgTextClearLogoConfirm, TIBNTStrings.GetTitleIBNTWarning(), MessageBoxButton.YesNo, MessageBoxImage.Warning) == MessageBoxResult.Yes)
       {
         byte[] Data = new byte[1];
-        Data[0] = (byte)0x01;
+        Data[0] = 0x01;
         IBNTConfig.CreateRequestNumAndSend(TAccesType.Write, TCONums.LogoClear, Data);
       }
     }

@@ -614,7 +614,7 @@ namespace FenteVo.IBNTConfig
         {
             FileVersionInfo wrkValID = FileVersionInfo.GetVersionInfo(Assembly.GetExecutingAssembly().Location);
 
-            return string.Format("{0} ({1})", wrkValID.ProductName, wrkValID.ProductVersion.ToString());
+            return string.Format("{0} ({1})", wrkValID.ProductName, wrkValID.ProductVersion);
         }
 
         private bool CanCloseStartWindow()

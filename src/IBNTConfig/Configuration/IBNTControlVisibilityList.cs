@@ -51,7 +51,7 @@ namespace FenteVo.IBNTConfig.Configuration
                 // the tab strip.
                 if (ctrl is TabItem && AVis == Visibility.Hidden)
                 {
-                    (ctrl as TabItem).Visibility = Visibility.Collapsed;
+                    ctrl.Visibility = Visibility.Collapsed;
                 }
                 else
                 {

@@ -157,10 +157,10 @@ namespace FenteVo.IBNTConfig.Configuration
                     accessType = TCustomCommObj.StrToAccessType(xa.Value);
 
                 else if (xa.Name == "default")
-                    defValue = (string)xa.Value;
+                    defValue = xa.Value;
 
                 else if (xa.Name == "group")
-                    group = (string)xa.Value;
+                    group = xa.Value;
 
                 else if (xa.Name == "showas")
                     showAs = TCustomCommObj.StrToShowAs(xa.Value);
@@ -194,7 +194,6 @@ namespace FenteVo.IBNTConfig.Configuration
 
             tmpCO.UntypedDataLen = reqSpace;
             tmpCO.SupportFrom = supportFrom;
-            tmpCO.SupportTo = supportTo;
             tmpCO.SupportTo = supportTo;
             tmpCO.Storable = storable;
 
@@ -281,7 +280,7 @@ namespace FenteVo.IBNTConfig.Configuration
             // (5) Fill all controlers one by one
             if (CreateXMLComObjDataNodes(_cc))
             {
-                // (3) Save document to file
+                // (6) Save document to file
                 try
                 {
                     doc.Save(AXMLFileName);

@@ -156,7 +156,7 @@ namespace FenteVo.IBNTConfig.Configuration
         /// <returns></returns>
         public TCustomRequest RecieveRequest()
         {
-            return CommUnit.RecieveProcessedRequest(); ;
+            return CommUnit.RecieveProcessedRequest();
         }
 
         public void ClearProcessedQueue()
@@ -211,13 +211,13 @@ namespace FenteVo.IBNTConfig.Configuration
             // ASCII encoding turns any non-ASCII character into '?'. CreateRequest then fits the
             // length to the object's DataLen, so a longer password is cut and a shorter one is
             // zero-padded, unless firmware writing is active.
-            CreateRequestNumAndSend(TAccesType.Write, (ushort)TCONums.AccesCodeChange, Encoding.ASCII.GetBytes(APassword));
+            CreateRequestNumAndSend(TAccesType.Write, TCONums.AccesCodeChange, Encoding.ASCII.GetBytes(APassword));
         }
 
         public void UnlockSIM(string APIN)
         {
             // The same ASCII encoding and length fitting apply as in SetNewPassword.
-            CreateRequestNumAndSend(TAccesType.Write, (ushort)TCONums.UnlockSIM, Encoding.ASCII.GetBytes(APIN));
+            CreateRequestNumAndSend(TAccesType.Write, TCONums.UnlockSIM, Encoding.ASCII.GetBytes(APIN));
         }
         #endregion // COMMUNICATION
 
@@ -295,12 +295,11 @@ namespace FenteVo.IBNTConfig.Configuration
         /// <summary>
         /// creates and set queueing of writing of FW
         /// </summary> 
-        /// <param name="AIBCommObj">FW CO</param>
+        /// <param name="ANum">number of the FW CO</param>
         /// <param name="AData">data to be written</param>
-        protected void CreateAndSendWriteFWRequest(TCONums AIBCommObj, byte[] AData)
+        protected void CreateAndSendWriteFWRequest(TCONums ANum, byte[] AData)
         {
-            TCustomIBCommObj lRequest = GetComObjByNum(AIBCommObj);
-            CreateAndSendWriteFWRequest(lRequest, AData);
+            CreateAndSendWriteFWRequest(GetComObjByNum(ANum), AData);
         }
 
         /// <summary>
@@ -322,11 +321,10 @@ namespace FenteVo.IBNTConfig.Configuration
         /// <summary>
         /// creates and set queueing of reading of FW
         /// </summary>
-        /// <param name="AIBCommObj">FW CO</param>
-        protected void CreateAndSendReadFWRequest(TCONums AIBCommObj)
+        /// <param name="ANum">number of the FW CO</param>
+        protected void CreateAndSendReadFWRequest(TCONums ANum)
         {
-            TCustomIBCommObj lRequest = GetComObjByNum(AIBCommObj);
-            CreateAndSendReadFWRequest(lRequest);
+            CreateAndSendReadFWRequest(GetComObjByNum(ANum));
         }
 
         /// <summary>
@@ -354,7 +352,7 @@ namespace FenteVo.IBNTConfig.Configuration
                     lAdr = TCONums.FWImpPagesProgStart;
                     break;
             }
-            return GetComObjByNum((ushort)lAdr);
+            return GetComObjByNum(lAdr);
         }
 
         /// <summary>
@@ -372,8 +370,8 @@ namespace FenteVo.IBNTConfig.Configuration
                 return 0;
 
             TCustomIBCommObj lStartCO = GetStartFWWriteCO(APart);
-            TCustomIBCommObj lPageCO = GetComObjByNum((ushort)TCONums.BlockWrite);
-            TCustomIBCommObj lEndPageCO = GetComObjByNum((ushort)TCONums.EndProg);
+            TCustomIBCommObj lPageCO = GetComObjByNum(TCONums.BlockWrite);
+            TCustomIBCommObj lEndPageCO = GetComObjByNum(TCONums.EndProg);
             TCustomIBCommObj lCurCO;
 
             byte[] lDataArr;
@@ -432,10 +430,9 @@ namespace FenteVo.IBNTConfig.Configuration
         /// <returns></returns>
         public int QueueBlockFirmwareData(FileStream AFileStream, ref TFWUpdate AFWUpdate)
         {
-            TCustomIBCommObj lCO = GetComObjByNum((ushort)TCONums.GSMUpdateFW);
+            TCustomIBCommObj lCO = GetComObjByNum(TCONums.GSMUpdateFW);
             byte[] lData;
             int lBlockSize;
-            int lDataRead =0;
 
 
             int lCounter = 0;
@@ -474,7 +471,7 @@ namespace FenteVo.IBNTConfig.Configuration
                 // bytes.
                 lData[0] = (byte)(lUsableSize);
 
-                lDataRead = AFileStream.Read(lData, 1, lUsableSize);
+                AFileStream.Read(lData, 1, lUsableSize);
                 CreateAndSendWriteFWRequest(lCO, lData);
 
                 lCounter++;

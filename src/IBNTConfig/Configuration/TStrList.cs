@@ -144,9 +144,8 @@ namespace FenteVo.IBNTConfig.Configuration
             {
                 if (lNode.Name == "Item")
                 {
-                    uint lDefVal = 0;
                     TStrListItem lDdlVal = new TStrListItem();
-                    lDdlVal.Value = lDefVal;
+                    lDdlVal.Value = 0;
                     foreach (XmlAttribute lAttr in lNode.Attributes)
                     {
                         if (lAttr.Name == "value")
@@ -156,7 +155,6 @@ namespace FenteVo.IBNTConfig.Configuration
                     }
                     lDdlVal.Text = TUtils.XmlGetNodeText(lNode);
                     this.Add(lDdlVal);
-                    lDefVal++;
                 }
             }
         }

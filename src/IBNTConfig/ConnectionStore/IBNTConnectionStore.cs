@@ -88,8 +88,6 @@ namespace FenteVo.IBNTConfig.ConnectionStore
 
         public override void SaveToXMLNode(XmlNode AXmlNode)
         {
-            XmlDocument doc = AXmlNode.OwnerDocument;
-
             //-- delete all stream contain 
             AXmlNode.RemoveAll();
             TUtils.XmlNodeAddAttr(AXmlNode, TIBNTStrings.xa_type, TIBNTCustomConStore.ConTypeToStr(ConType));

@@ -71,12 +71,9 @@ namespace FenteVo.IBNTConfig.Configuration.ComObjects
         
         public override bool LoadDataFromXmlNode(XmlNode AXMLNode)
         {
-            byte[] lData;
             String lStrData = "";
 
-            String lXPath = "Data";
-
-            XmlNodeList lList = AXMLNode.SelectNodes(lXPath);
+            XmlNodeList lList = AXMLNode.SelectNodes("Data");
             // The text of every Data child is joined in document order and parsed as one value.
             // With no Data child, an empty string is parsed.
             foreach (XmlNode lValNode in lList)
@@ -84,9 +81,7 @@ namespace FenteVo.IBNTConfig.Configuration.ComObjects
                 lStrData += TUtils.XmlGetNodeText(lValNode);
             }
 
-            lData = GetBytesFromSavedXml(lStrData);
-
-            UpdateData(lData);
+            UpdateData(GetBytesFromSavedXml(lStrData));
             return true;
         }
 
