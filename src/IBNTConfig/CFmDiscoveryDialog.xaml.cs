@@ -50,7 +50,7 @@ namespace FenteVo.IBNTConfig
 			Dispatcher.BeginInvoke(new DiscoDelegate(OnDiscoComplete), null);
 		}
 
-		private void listBox1_SelectionChanged(object sender, SelectionChangedEventArgs e)
+		private void lbDeviceList_SelectionChanged(object sender, SelectionChangedEventArgs e)
 		{
 			var deviceInfo = (TExploredDevice)lbDeviceList.SelectedItem;
 
@@ -102,7 +102,7 @@ namespace FenteVo.IBNTConfig
 
 			// Setting CanCloseDlg just enabled OK unconditionally, so this reapplies the rule for
 			// the current selection.
-			listBox1_SelectionChanged(null, null);
+			lbDeviceList_SelectionChanged(null, null);
 		}
 
 		private void UpdateListBox(bool aOnlySupported)

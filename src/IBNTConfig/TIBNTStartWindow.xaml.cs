@@ -612,9 +612,9 @@ namespace FenteVo.IBNTConfig
 
         private string GetIBNTTitle()
         {
-            FileVersionInfo wrkValID = FileVersionInfo.GetVersionInfo(Assembly.GetExecutingAssembly().Location);
+            FileVersionInfo wrkVersionInfo = FileVersionInfo.GetVersionInfo(Assembly.GetExecutingAssembly().Location);
 
-            return string.Format("{0} ({1})", wrkValID.ProductName, wrkValID.ProductVersion);
+            return string.Format("{0} ({1})", wrkVersionInfo.ProductName, wrkVersionInfo.ProductVersion);
         }
 
         private bool CanCloseStartWindow()

@@ -99,20 +99,20 @@ namespace FenteVo.IBNTConfig.Configuration
         //-- Add group identified by the name, if the group already exist, previous is returned
         public TIBNTComObjGroup AddGroup(string AName)
         {
-            TIBNTComObjGroup GroupController = null;
+            TIBNTComObjGroup lGroup = null;
 
             if (AName != "")
             {
-                GroupController = GetGroupByName(AName);
+                lGroup = GetGroupByName(AName);
 
-                if (GroupController == null)
+                if (lGroup == null)
                 {
                     TIBNTComObjGroup group = new TIBNTComObjGroup(AName);
                     Add(group);
-                    GroupController = group;
+                    lGroup = group;
                 }
             }
-            return GroupController;
+            return lGroup;
         }
 
         //-- Remove the group identified by the name
@@ -179,7 +179,7 @@ namespace FenteVo.IBNTConfig.Configuration
         /// <summary>
         /// Only joins groups that already exist; names not declared under GroupDef are ignored.
         /// </summary>
-        public void AddComOBjToGroupByNode(XmlNode AXmlNode, TCustomIBCommObj tmpCO)
+        public void AddComOBjToGroupByNode(XmlNode AXmlNode, TCustomIBCommObj AComObj)
         {
             foreach (XmlNode px in AXmlNode.ChildNodes)
             {
@@ -189,7 +189,7 @@ namespace FenteVo.IBNTConfig.Configuration
                     g = GetGroupByName(TUtils.XmlGetNodeText(px));
                     if (g != null)
                     {
-                        g.AddComObj(tmpCO);
+                        g.AddComObj(AComObj);
                     }
                 }
             }

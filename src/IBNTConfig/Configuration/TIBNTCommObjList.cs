@@ -270,15 +270,15 @@ namespace FenteVo.IBNTConfig.Configuration
             doc.AppendChild(root);
 
             // (3) Create child node and add it to root node, then fill all controlers
-            XmlNode _cc = doc.CreateElement("CommObjectList");
-            root.AppendChild(_cc);
+            XmlNode commObjListNode = doc.CreateElement("CommObjectList");
+            root.AppendChild(commObjListNode);
 
             // (4) Create row with version
-            TUtils.XmlNodeAddAttr(_cc, "version", TIBNTConst.DataVersion.ToString());
+            TUtils.XmlNodeAddAttr(commObjListNode, "version", TIBNTConst.DataVersion.ToString());
            
 
             // (5) Fill all controlers one by one
-            if (CreateXMLComObjDataNodes(_cc))
+            if (CreateXMLComObjDataNodes(commObjListNode))
             {
                 // (6) Save document to file
                 try

@@ -228,14 +228,14 @@ namespace FenteVo.IBNTConfig.Utils
     {
       RegistryKey Key;
       object dllPath;
-      const string ProgId = "{BDA27DF9-BE9F-4BD1-B130-CCD4287F1AD9}";
+      const string Clsid = "{BDA27DF9-BE9F-4BD1-B130-CCD4287F1AD9}";
 
       try
       {
         // The CLSID registration is looked up under HKLM, then under the Wow6432Node view.
-        Key = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Classes\\CLSID\\" + ProgId + "\\InprocServer32");
+        Key = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Classes\\CLSID\\" + Clsid + "\\InprocServer32");
         if (Key == null)
-          Key = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Classes\\Wow6432Node\\CLSID\\" + ProgId + "\\InprocServer32");
+          Key = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Classes\\Wow6432Node\\CLSID\\" + Clsid + "\\InprocServer32");
         // Any failure here, including neither key existing, returns false.
         dllPath = Key.GetValue(null);
         Key.Close();

@@ -8,7 +8,7 @@ using FenteVo.Cooperation;
 namespace FenteVo.IBNTConfig.Communication.Discovery
 {
 	/// <summary>
-	/// Item of list storing FoundDiscoveryDevice instances.
+	/// Item of list storing DiscoveryDevice instances.
 	/// </summary>
 	public class TExploredDevice
 	{
