@@ -89,21 +89,21 @@ namespace FenteVo.IBNTConfig
 
 
       sfdConfig = new System.Windows.Forms.SaveFileDialog();
-      sfdConfig.Title = "Save configuration";
-      sfdConfig.Filter = "IB-NT configuration file (*.xml)|*.xml|All files (*.*)|*.*";
-      sfdConfig.FileName = "Config";
+      sfdConfig.Title = TIBNTStrings.strDlgSaveCfgTitle;
+      sfdConfig.Filter = TIBNTStrings.strDlgCfgFilter;
+      sfdConfig.FileName = TIBNTStrings.strDlgCfgDefName;
       sfdConfig.FilterIndex = 0;
 
       ofdConfig = new System.Windows.Forms.OpenFileDialog();
-      ofdConfig.Title = "Load configuration";
-      ofdConfig.Filter = "IB-NT configuration file (*.xml)|*.xml|All files (*.*)|*.*";
+      ofdConfig.Title = TIBNTStrings.strDlgLoadCfgTitle;
+      ofdConfig.Filter = TIBNTStrings.strDlgCfgFilter;
       ofdConfig.FilterIndex = 0;
 
       ofdFirmware = new System.Windows.Forms.OpenFileDialog();
 
       sfdLog = new System.Windows.Forms.SaveFileDialog();
-      sfdLog.Title = "Save log";
-      sfdLog.Filter = "IB-NT log file (*.log)|*.log|All files (*.*)|*.*";
+      sfdLog.Title = TIBNTStrings.strDlgSaveLogTitle;
+      sfdLog.Filter = TIBNTStrings.strDlgSaveLogFilter;
       sfdLog.FilterIndex = 0;
 
       StartWindow = null;
@@ -257,7 +257,7 @@ namespace FenteVo.IBNTConfig
             btnPINUnlock.IsEnabled = (ARequest.IBCommObj.Data[0] == 1);
             break;
           case TCONums.ControllerSerialNum:
-            lblStatusCtrlConnectedVal.Content = "Connected";
+            lblStatusCtrlConnectedVal.Content = TIBNTStrings.strConnected;
             lblStatusCtrlConnectedVal.BorderBrush = Setup.UIControlOKColor;
             IBNTConfig.CreateRequestNumAndSend(TAccesType.Read, TCONums.ControllerAppType);
             IBNTConfig.CreateRequestNumAndSend(TAccesType.Read, TCONums.ControllerIDString);
@@ -527,11 +527,11 @@ namespace FenteVo.IBNTConfig
         // the OK colour, and the error is cleared.
         case ErrorCodes.MUDisconnect:
           ARequest.IBCommObj.LastComError = ErrorCodes.OK;
-          lblStatusCtrlConnectedVal.Content = "Not connected";
+          lblStatusCtrlConnectedVal.Content = TIBNTStrings.strNotConnected;
           lblStatusCtrlConnectedVal.BorderBrush = Setup.UIControlOKColor;
           break;
         default:
-          lblStatusCtrlConnectedVal.Content = "Not connected";
+          lblStatusCtrlConnectedVal.Content = TIBNTStrings.strNotConnected;
           lblStatusCtrlConnectedVal.BorderBrush = Setup.UIControlErrorColor;
           break;
       }
@@ -681,7 +681,7 @@ namespace FenteVo.IBNTConfig
             }
             else
             {
-              LText = "Invalid Value";
+              LText = TIBNTStrings.strErrorValue;
             }
 
             // The text is assigned only on change, so an unchanged log does not reset the caret or
@@ -699,7 +699,7 @@ namespace FenteVo.IBNTConfig
           }
           else
           {
-            LText = "Invalid Value";
+            LText = TIBNTStrings.strErrorValue;
           }
 
           // Update only on change -> "flickering"
@@ -725,7 +725,7 @@ namespace FenteVo.IBNTConfig
       }
       else
       {
-        LText = "Invalid Value";
+        LText = TIBNTStrings.strErrorValue;
       }
       // Content may be null right after initialisation, so it cannot be compared through ToString.
       if (ALabel.Content != null)
@@ -751,7 +751,7 @@ namespace FenteVo.IBNTConfig
       AComboBox.SelectedItem = AComObj.GetStrListItemByVal();
       if (!ControlNotifyState(AComboBox, AComObj))
       {
-        AComboBox.Text = "Invalid Value";
+        AComboBox.Text = TIBNTStrings.strErrorValue;
       }
     }
 
@@ -783,7 +783,7 @@ namespace FenteVo.IBNTConfig
               uint LInetModeVal = BitConverter.ToUInt32(ADestComObj.Data, 0);
               if (LInetModeVal == 0)
               {
-                ADestComObj.StrList.Add(new TStrListItem("Automatic", LInetModeVal));
+                ADestComObj.StrList.Add(new TStrListItem(TIBNTStrings.strAutomatic, LInetModeVal));
               }
               else
               {
@@ -999,11 +999,11 @@ namespace FenteVo.IBNTConfig
       {
         case TCONums.SNMPEna:
           LComObj = IBNTConfig.GetComObjByNum(TCONums.ModbusTcpEna);
-          LObjName = "MODBUS";
+          LObjName = TIBNTStrings.strMODBUS;
           break;
         case TCONums.ModbusTcpEna:
           LComObj = IBNTConfig.GetComObjByNum(TCONums.SNMPEna);
-          LObjName = "SNMP";
+          LObjName = TIBNTStrings.strSNMP;
           break;
       }
 
@@ -1445,16 +1445,16 @@ namespace FenteVo.IBNTConfig
       switch (FIBNTConfig.CommUnit.CommunicationType)
       {
         case FenteVo.Communication.InteliComServer.TCommunicationType.ctEthernet:
-          ConnType = "Ethernet";
+          ConnType = TIBNTStrings.strStatusEthernet;
           ConnAddress = FIBNTConfig.CommUnit.IBAddress + " : " + Convert.ToString(FIBNTConfig.CommUnit.IBPort);
           break;
         case FenteVo.Communication.InteliComServer.TCommunicationType.ctAirgate:
-          ConnType = "AirGate";
+          ConnType = TIBNTStrings.strStatusAirGate;
           ConnAddress = FIBNTConfig.CommUnit.AirGateIBIdent;
           break;
         default:
-          ConnType = "USB";
-          ConnAddress = "COM" + Convert.ToString(FIBNTConfig.CommUnit.COM);
+          ConnType = TIBNTStrings.strStatusserial;
+          ConnAddress = TIBNTStrings.strCOM + Convert.ToString(FIBNTConfig.CommUnit.COM);
           break;
       }
       tsslblConnectionType.Content = ConnType;
@@ -1524,7 +1524,7 @@ namespace FenteVo.IBNTConfig
     {
       if (ACheck)
       {
-        TIBNTComObjGroup LPinGroup = IBNTConfig.CommObjects.Groups.AddGroup("_unlockpincheck_");
+        TIBNTComObjGroup LPinGroup = IBNTConfig.CommObjects.Groups.AddGroup(TIBNTStrings.strGrp_UnlockPinCheck);
         LPinGroup.AddComObj(IBNTConfig.GetComObjByNum(TCONums.SttsSim));
         LPinGroup.Interval = 1000;
         SetWndState(TWndState.Waiting);
@@ -1532,7 +1532,7 @@ namespace FenteVo.IBNTConfig
       else
       {
         SetWndState(TWndState.Ready);
-        IBNTConfig.CommObjects.Groups.RemoveGroup("_unlockpincheck_");
+        IBNTConfig.CommObjects.Groups.RemoveGroup(TIBNTStrings.strGrp_UnlockPinCheck);
       }
     }
 
@@ -1559,28 +1559,28 @@ namespace FenteVo.IBNTConfig
 
     private void btnSystemFirmwarePageSelect_Click(object sender, RoutedEventArgs e)
     {
-      OpenSelectFWDialog("Load firmware", "IB-NT firmware file (*.bin)|*.bin|All files (*.*)|*.*", tbSystemFirmwarePageUpload);
+      OpenSelectFWDialog(TIBNTStrings.strDlgLoadFWTitle, TIBNTStrings.strDlgLoadFWFilter, tbSystemFirmwarePageUpload);
     }
 
     private void btnSystemLogoSelect_Click(object sender, RoutedEventArgs e)
     {
-      OpenSelectFWDialog("Load logo", "IB-NT logo file (*.gif)|*.gif", tbSystemLogoUpload);
+      OpenSelectFWDialog(TIBNTStrings.strDlgLoadLogoTitle, TIBNTStrings.strDlgLoadLogoFilter, tbSystemLogoUpload);
     }
 
     private void btnSystemFirmwareSelect_Click(object sender, RoutedEventArgs e)
     {
-      OpenSelectFWDialog("Load firmware", "IB-NT firmware file (*.bin)|*.bin|All files (*.*)|*.*", tbSystemFirmware);
+      OpenSelectFWDialog(TIBNTStrings.strDlgLoadFWTitle, TIBNTStrings.strDlgLoadFWFilter, tbSystemFirmware);
     }
 
     private void btnSystemPageSelect_Click(object sender, RoutedEventArgs e)
     {
-      OpenSelectFWDialog("Load firmware", "IB-NT firmware file (*.bin)|*.bin|All files (*.*)|*.*", tbSystemPage);
+      OpenSelectFWDialog(TIBNTStrings.strDlgLoadFWTitle, TIBNTStrings.strDlgLoadFWFilter, tbSystemPage);
     }
 
     private void btnSystemCellModFirmwareSelect_Click(object sender, RoutedEventArgs e)
     {
-      OpenSelectFWDialog("Load cellular module firmware", 
-                         "Cellular module firmware file (*.usf)|*.usf", 
+      OpenSelectFWDialog(TIBNTStrings.strDlgLoadCellularFWTitle, 
+                         TIBNTStrings.strDlgLoadCellularFWFilter, 
                          tbSystemCellModFirmwareUpload);
     }
 
@@ -1652,7 +1652,7 @@ namespace FenteVo.IBNTConfig
         if (tssPBProgress.Maximum > 0)
         {
           AFWUpdate.Writing = true;
-          String LFwUpText = String.Format("Uploading {0}", AFWUpdate.GetFWPartAsString());
+          String LFwUpText = String.Format(TIBNTStrings.sttsTextUploadingFW, AFWUpdate.GetFWPartAsString());
           ProgressVisibility(true, LFwUpText);
 
           IBNTConfig.CommUnit.WakeUpThread();

@@ -146,7 +146,7 @@ namespace FenteVo.IBNTConfig.Configuration
         {
             foreach (XmlNode px in AXmlNode.ChildNodes)
             {
-                if (px.Name == "Item")
+                if (px.Name == TIBNTStrings.xn_Item)
                 {
                     TIBNTComObjGroup g;
                     // Group definitions must be loaded before objects so that the Groups child of
@@ -157,7 +157,7 @@ namespace FenteVo.IBNTConfig.Configuration
                     {
                         foreach (XmlNode xa in px.Attributes)
                         {
-                            if (xa.Name == "interval")
+                            if (xa.Name == TIBNTStrings.xa_interval)
                             {
                                 try
                                 {
@@ -183,7 +183,7 @@ namespace FenteVo.IBNTConfig.Configuration
         {
             foreach (XmlNode px in AXmlNode.ChildNodes)
             {
-                if (px.Name == "Item")
+                if (px.Name == TIBNTStrings.xn_Item)
                 {
                     TIBNTComObjGroup g;
                     g = GetGroupByName(TUtils.XmlGetNodeText(px));

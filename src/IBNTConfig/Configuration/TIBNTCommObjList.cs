@@ -144,37 +144,37 @@ namespace FenteVo.IBNTConfig.Configuration
 
             foreach (XmlNode xa in AXmlNode.Attributes)
             {
-                if (xa.Name == "num")
+                if (xa.Name == TIBNTStrings.xa_num)
                     num = Convert.ToUInt16(xa.Value);
 
-                else if (xa.Name == "name")
+                else if (xa.Name == TIBNTStrings.xa_name)
                     name = xa.Value;
 
-                else if (xa.Name == "type")
+                else if (xa.Name == TIBNTStrings.xa_type)
                     type = TCustomCommObj.StrToCOType(xa.Value);
 
-                else if (xa.Name == "access")
+                else if (xa.Name == TIBNTStrings.xa_access)
                     accessType = TCustomCommObj.StrToAccessType(xa.Value);
 
-                else if (xa.Name == "default")
+                else if (xa.Name == TIBNTStrings.xa_default)
                     defValue = xa.Value;
 
-                else if (xa.Name == "group")
+                else if (xa.Name == TIBNTStrings.xa_group)
                     group = xa.Value;
 
-                else if (xa.Name == "showas")
+                else if (xa.Name == TIBNTStrings.xa_showas)
                     showAs = TCustomCommObj.StrToShowAs(xa.Value);
                 
-                else if (xa.Name == "reqspace")
+                else if (xa.Name == TIBNTStrings.xa_reqspace)
                     reqSpace = Convert.ToInt32(xa.Value);
 
-                else if (xa.Name == "supportfrom")
+                else if (xa.Name == TIBNTStrings.xa_supportfrom)
                     supportFrom = Convert.ToInt32(xa.Value);
                 
-                else if (xa.Name == "supportto")
+                else if (xa.Name == TIBNTStrings.xa_supportto)
                     supportTo = Convert.ToInt32(xa.Value);
 
-                else if (xa.Name == "storable")
+                else if (xa.Name == TIBNTStrings.xa_storable)
                     storable = Convert.ToBoolean(xa.Value);
             }
 
@@ -203,16 +203,16 @@ namespace FenteVo.IBNTConfig.Configuration
             {
                 foreach (XmlNode px in AXmlNode.ChildNodes)
                 {
-                    if (px.Name == "StrList")
+                    if (px.Name == TIBNTStrings.xn_StrList)
                     {
                         tmpCO.StrList = GetStringListFromNode(px);
                     }
 
-                    else if (px.Name == "Descr")
+                    else if (px.Name == TIBNTStrings.xn_Descr)
                     {
                         tmpCO.Description = TUtils.XmlGetNodeText(px);
                     }
-                    else if (px.Name == "Groups")
+                    else if (px.Name == TIBNTStrings.xn_Groups)
                     {
                         //-- Read groups info - to which group does it belongs
                         Groups.AddComOBjToGroupByNode(px, tmpCO);
@@ -248,7 +248,7 @@ namespace FenteVo.IBNTConfig.Configuration
                 // be written back when reloading.
                 if (co.AccesType == TAccesType.ReadWrite && co.Storable) // do not store read only values/comobj
                 {
-                    se = AXMLNode.OwnerDocument.CreateElement("ComObject");
+                    se = AXMLNode.OwnerDocument.CreateElement(TIBNTStrings.xn_ComObject);
                     AXMLNode.AppendChild(se);
                     co.SaveDataToXmlNode(se);
                 }
@@ -266,15 +266,15 @@ namespace FenteVo.IBNTConfig.Configuration
 
 
             // (2) Create root node and add it to document
-            XmlNode root = doc.CreateElement("IBNT");
+            XmlNode root = doc.CreateElement(TIBNTStrings.xn_IBNT);
             doc.AppendChild(root);
 
             // (3) Create child node and add it to root node, then fill all controlers
-            XmlNode commObjListNode = doc.CreateElement("CommObjectList");
+            XmlNode commObjListNode = doc.CreateElement(TIBNTStrings.xn_CommObjectList);
             root.AppendChild(commObjListNode);
 
             // (4) Create row with version
-            TUtils.XmlNodeAddAttr(commObjListNode, "version", TIBNTConst.DataVersion.ToString());
+            TUtils.XmlNodeAddAttr(commObjListNode, TIBNTStrings.xa_version, TIBNTConst.DataVersion.ToString());
            
 
             // (5) Fill all controlers one by one
@@ -324,7 +324,7 @@ namespace FenteVo.IBNTConfig.Configuration
                 //-- Read out the file version
                 foreach (XmlNode xa in xn.Attributes)
                 {
-                    if (xa.Name == "version")
+                    if (xa.Name == TIBNTStrings.xa_version)
                     {
                         versionFound = true;
 
@@ -371,7 +371,7 @@ namespace FenteVo.IBNTConfig.Configuration
                 return result;                   // loading of xml data file >000> not supported yet
 
             //-- Read all ComObject nodes
-            string p = "ComObject";
+            string p = TIBNTStrings.xn_ComObject;
 
             XmlNodeList comObjectNodes;
 
@@ -392,7 +392,7 @@ namespace FenteVo.IBNTConfig.Configuration
  
                 foreach (XmlNode xa in xn.Attributes)
                 {
-                    if (xa.Name == "num")
+                    if (xa.Name == TIBNTStrings.xa_num)
                     {
                         try
                         {

@@ -57,7 +57,7 @@ namespace FenteVo.IBNTConfig.Configuration
                     return lItem.Text;
             }
             if (Count > 0)
-                return "Invalid Value";
+                return TIBNTStrings.strErrorValue;
             else
                 return "";
         }
@@ -127,8 +127,8 @@ namespace FenteVo.IBNTConfig.Configuration
 
             foreach (TStrListItem lItem in this)
             {
-                XmlNode lDdlItem = lXmlDoc.CreateElement("Item");
-                TUtils.XmlNodeAddAttr(lDdlItem, "value", lItem.Value.ToString());
+                XmlNode lDdlItem = lXmlDoc.CreateElement(TIBNTStrings.xn_Item);
+                TUtils.XmlNodeAddAttr(lDdlItem, TIBNTStrings.xa_value, lItem.Value.ToString());
                 lDdlItem.InnerText = lItem.Text;
                 AXmlNode.AppendChild(lDdlItem);
             }
@@ -142,13 +142,13 @@ namespace FenteVo.IBNTConfig.Configuration
             // Convert.ToUInt32 throw.
             foreach (XmlNode lNode in AXmlNode.ChildNodes)
             {
-                if (lNode.Name == "Item")
+                if (lNode.Name == TIBNTStrings.xn_Item)
                 {
                     TStrListItem lDdlVal = new TStrListItem();
                     lDdlVal.Value = 0;
                     foreach (XmlAttribute lAttr in lNode.Attributes)
                     {
-                        if (lAttr.Name == "value")
+                        if (lAttr.Name == TIBNTStrings.xa_value)
                         {
                             lDdlVal.Value = Convert.ToUInt32(lAttr.Value);
                         }

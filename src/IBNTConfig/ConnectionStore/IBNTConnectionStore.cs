@@ -32,33 +32,33 @@ namespace FenteVo.IBNTConfig.ConnectionStore
         /// </summary>
         public static TCommunicationType StrToConType(string AType)
         {
-            if (AType == "Direct")
+            if (AType == TIBNTStrings.strConType_Direct)
                 return TCommunicationType.ctDirect;
 
-            else if (AType == "Ethernet")
+            else if (AType == TIBNTStrings.strConType_Ethernet)
                 return TCommunicationType.ctEthernet;
 
-            else if (AType == "AirGate")
+            else if (AType == TIBNTStrings.strConType_AirGate)
                 return TCommunicationType.ctAirgate;
 
             else
-                throw new ArgumentException("Unknown ComObj ConnectionType");
+                throw new ArgumentException(TIBNTStrings.excUnknownCOConType);
         }
         public static string ConTypeToStr(TCommunicationType AType)
         {
             switch (AType)
             {
                 case TCommunicationType.ctAirgate:
-                    return "AirGate";
+                    return TIBNTStrings.strConType_AirGate;
 
                 case TCommunicationType.ctDirect:
-                    return "Direct";
+                    return TIBNTStrings.strConType_Direct;
 
                 case TCommunicationType.ctEthernet:
-                    return "Ethernet";
+                    return TIBNTStrings.strConType_Ethernet;
 
                 default:
-                    throw new ArgumentException("Unknown ComObj ConnectionType");
+                    throw new ArgumentException(TIBNTStrings.excUnknownCOConType);
             }
         }
 

@@ -80,40 +80,40 @@ namespace FenteVo.IBNTConfig.Configuration.ComObjects
         public static TCOType StrToCOType(string AType)
         {
             // Matching is exact and case-sensitive, and any other text throws ArgumentException.
-            if (AType == "Domain")
+            if (AType == TIBNTStrings.strType_Domain)
                 return TCOType.Domain;
 
-            else if (AType == "Domain6")
+            else if (AType == TIBNTStrings.strType_Domain6)
                 return TCOType.Domain6;
 
-            else if (AType == "Domain8")
+            else if (AType == TIBNTStrings.strType_Domain8)
                 return TCOType.Domain8;
 
-            else if (AType == "LongStr")
+            else if (AType == TIBNTStrings.strType_LongStr)
                 return TCOType.LongStr;
 
-            else if (AType == "ShortStr")
+            else if (AType == TIBNTStrings.strType_ShortStr)
                 return TCOType.ShortStr;
 
-            else if (AType == "Signed16")
+            else if (AType == TIBNTStrings.strType_Signed16)
                 return TCOType.Signed16;
 
-            else if (AType == "Signed32")
+            else if (AType == TIBNTStrings.strType_Signed32)
                 return TCOType.Signed32;
 
-            else if (AType == "Signed8")
+            else if (AType == TIBNTStrings.strType_Signed8)
                 return TCOType.Signed8;
 
-            else if (AType == "Unsigned16")
+            else if (AType == TIBNTStrings.strType_Unsigned16)
                 return TCOType.Unsigned16;
 
-            else if (AType == "Unsigned32")
+            else if (AType == TIBNTStrings.strType_Unsigned32)
                 return TCOType.Unsigned32;
 
-            else if (AType == "Unsigned8")
+            else if (AType == TIBNTStrings.strType_Unsigned8)
                 return TCOType.Unsigned8;
 
-            else if (AType == "StrList")
+            else if (AType == TIBNTStrings.strType_StrList)
                 return TCOType.StrList;
 
             else 
@@ -131,40 +131,40 @@ namespace FenteVo.IBNTConfig.Configuration.ComObjects
             switch (AType)
             {
                 case TCOType.Domain:
-                    return "Domain";
+                    return TIBNTStrings.strType_Domain;
 
                 case TCOType.Domain6:
-                    return "Domain6";
+                    return TIBNTStrings.strType_Domain6;
 
                 case TCOType.Domain8:
-                    return "Domain8";
+                    return TIBNTStrings.strType_Domain8;
 
                 case TCOType.LongStr:
-                    return "LongStr";
+                    return TIBNTStrings.strType_LongStr;
 
                 case TCOType.ShortStr:
-                    return "ShortStr";
+                    return TIBNTStrings.strType_ShortStr;
 
                 case TCOType.Signed16:
-                    return "Signed16";
+                    return TIBNTStrings.strType_Signed16;
 
                 case TCOType.Signed32:
-                    return "Signed32";
+                    return TIBNTStrings.strType_Signed32;
 
                 case TCOType.Signed8:
-                    return "Signed8";
+                    return TIBNTStrings.strType_Signed8;
 
                 case TCOType.StrList:
-                    return "StrList";
+                    return TIBNTStrings.strType_StrList;
 
                 case TCOType.Unsigned16:
-                    return "Unsigned16";
+                    return TIBNTStrings.strType_Unsigned16;
 
                 case TCOType.Unsigned32:
-                    return "Unsigned32";
+                    return TIBNTStrings.strType_Unsigned32;
 
                 case TCOType.Unsigned8:
-                    return "Unsigned8";
+                    return TIBNTStrings.strType_Unsigned8;
 
                 default:
                     throw new ArgumentException("Unknown ComObj Type");
@@ -179,13 +179,13 @@ namespace FenteVo.IBNTConfig.Configuration.ComObjects
         public static TShowAs StrToShowAs(string AType)
         {
             // Accepts only "Def", "Str" and "Hex", case-sensitive; anything else throws.
-            if (AType == "Def")
+            if (AType == TIBNTStrings.strShowAs_Def)
                 return TShowAs.def;
 
-            if (AType == "Str")
+            if (AType == TIBNTStrings.strShowAs_Str)
                 return TShowAs.str;
 
-            if (AType == "Hex")
+            if (AType == TIBNTStrings.strShowAs_Hex)
                 return TShowAs.hex;
 
             throw new ArgumentException("Unknown ComObj ShowAs");
@@ -199,13 +199,13 @@ namespace FenteVo.IBNTConfig.Configuration.ComObjects
         public static TAccesType StrToAccessType(string AType)
         {
             // Accepts only "ReadWrite", "Read" and "Write", case-sensitive; anything else throws.
-            if (AType == "ReadWrite")
+            if (AType == TIBNTStrings.strAType_ReadWrite)
                 return TAccesType.ReadWrite;
 
-            if (AType == "Read")
+            if (AType == TIBNTStrings.strAType_Read)
                 return TAccesType.Read;
 
-            if (AType == "Write")
+            if (AType == TIBNTStrings.strAType_Write)
                 return TAccesType.Write;
 
             throw new ArgumentException("Unknown ComObj AccesType");

@@ -55,10 +55,10 @@ namespace FenteVo.IBNTConfig.Configuration.ComObjects
         public override bool SaveDataToXmlNode(XmlNode AXMLNode)
         {
             // Writes num and name attributes and a Data child, and always returns true.
-            TUtils.XmlNodeAddAttr(AXMLNode, "num", Num.ToString());
-            TUtils.XmlNodeAddAttr(AXMLNode, "name", Name);
+            TUtils.XmlNodeAddAttr(AXMLNode, TIBNTStrings.xa_num, Num.ToString());
+            TUtils.XmlNodeAddAttr(AXMLNode, TIBNTStrings.xa_name, Name);
 
-            XmlNode lData = AXMLNode.OwnerDocument.CreateElement("Data");
+            XmlNode lData = AXMLNode.OwnerDocument.CreateElement(TIBNTStrings.xn_Data);
             AXMLNode.AppendChild(lData);
             lData.InnerText = GetDataForSave();
 
@@ -73,7 +73,7 @@ namespace FenteVo.IBNTConfig.Configuration.ComObjects
         {
             String lStrData = "";
 
-            XmlNodeList lList = AXMLNode.SelectNodes("Data");
+            XmlNodeList lList = AXMLNode.SelectNodes(TIBNTStrings.xn_Data);
             // The text of every Data child is joined in document order and parsed as one value.
             // With no Data child, an empty string is parsed.
             foreach (XmlNode lValNode in lList)
