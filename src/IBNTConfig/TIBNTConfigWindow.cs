@@ -358,8 +358,8 @@ namespace FenteVo.IBNTConfig
 
     /// <summary>
     /// Runs after the module accepted ConfirmConfig. The connection is closed at once because the
-    /// module resets. When the window is closing, the application closes as well. Otherwise a 10000
-    /// ms waiting dialog covers the restart.
+    /// module resets. When the window is closing, the application closes as well. Otherwise a
+    /// waiting dialog of RestartWaitingTime ms covers the restart.
     /// </summary>
     private void WriteAndReset()
     {
@@ -374,7 +374,7 @@ namespace FenteVo.IBNTConfig
       }
       else
       {
-        new TWaitingDialog() { Owner = this }.ShowDialog(10000, Properties.Resources.rs_strRestartText);
+        new TWaitingDialog() { Owner = this }.ShowDialog(TIBNTConst.RestartWaitingTime, Properties.Resources.rs_strRestartText);
         StartWindow.Show();
         Hide();
       }
@@ -382,8 +382,8 @@ namespace FenteVo.IBNTConfig
 
     /// <summary>
     /// Runs when EndProg is acknowledged. State is set to FWUploaded before the connection closes
-    /// so that the periodic read stops. Only firmware types wait 20000 ms for the module restart; a
-    /// logo or pages-only upload does not.
+    /// so that the periodic read stops. Only firmware types wait FWRestartWaitingTime ms for the
+    /// module restart; a logo or pages-only upload does not.
     /// </summary>
     private void IBNTFWUpdateFinished()
     {
@@ -397,7 +397,7 @@ namespace FenteVo.IBNTConfig
 
       if ((FWUpdate.FWType == TFWType.fwtIBNTFirmware) || (FWUpdate.FWType == TFWType.fwtIBNTFirmwareWithPages))
       {
-        new TWaitingDialog().ShowDialog(20000, Properties.Resources.rs_strRestartText);
+        new TWaitingDialog().ShowDialog(TIBNTConst.FWRestartWaitingTime, Properties.Resources.rs_strRestartText);
       }
 
       StartWindow.Show();
@@ -1015,8 +1015,7 @@ namespace FenteVo.IBNTConfig
             == MessageBoxResult.No;
           if (LCancel == false)
           {
-            byte[] Data0 = new byte[] { 0 };
-            IBNTConfig.CreateRequestNumAndSend(TAccesType.Write, LComObj.Num, Data0);
+            IBNTConfig.CreateRequestNumAndSend(TAccesType.Write, LComObj.Num, new byte[] { 0 });
           }
         }
       }
@@ -1652,8 +1651,7 @@ namespace FenteVo.IBNTConfig
         if (tssPBProgress.Maximum > 0)
         {
           AFWUpdate.Writing = true;
-          String LFwUpText = String.Format(TIBNTStrings.sttsTextUploadingFW, AFWUpdate.GetFWPartAsString());
-          ProgressVisibility(true, LFwUpText);
+          ProgressVisibility(true, String.Format(TIBNTStrings.sttsTextUploadingFW, AFWUpdate.GetFWPartAsString()));
 
           IBNTConfig.CommUnit.WakeUpThread();
         }
@@ -2427,7 +2425,7 @@ namespace FenteVo.IBNTConfig
           break;
         default:
           // Any other status ends the update, and that status is used as the error code.
-          EndCellularUpdate((TCellularError)ACommObj.Data[0]);
+          EndCellularUpdate(LErrorCode);
           break;
       }
     }

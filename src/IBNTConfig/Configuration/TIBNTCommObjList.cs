@@ -311,10 +311,9 @@ namespace FenteVo.IBNTConfig.Configuration
             XmlElement root = doc.DocumentElement;
 
             // Read all ComObjects from the list
-            string p = "/IBNT/CommObjectList";
             // Each CommObjectList node is checked on its own, and an error in any of them stops
             // the load even if objects were already loaded and sent.
-            XmlNodeList commObjListNodes = root.SelectNodes(p);
+            XmlNodeList commObjListNodes = root.SelectNodes("/IBNT/CommObjectList");
 
             uint cnt = 0;
             //-- There shall be only one 'CommObjectList' node! 
@@ -342,7 +341,7 @@ namespace FenteVo.IBNTConfig.Configuration
                             return TLoadCODataResult.VersionMismatch;
                         }
 
-                        if (verNum > 0)
+                        if (verNum > TIBNTConst.DataVersion)
                             return TLoadCODataResult.UnsupportedVersion;
 
                         //-- Version is o.k. -> Load the Comobject node
@@ -367,17 +366,15 @@ namespace FenteVo.IBNTConfig.Configuration
             uint result = 0;
 
             // Only version 0 is read; later versions return 0 so that nothing is changed.
-            if (AVersion > 0)
+            if (AVersion > TIBNTConst.DataVersion)
                 return result;                   // loading of xml data file >000> not supported yet
 
             //-- Read all ComObject nodes
-            string p = TIBNTStrings.xn_ComObject;
-
             XmlNodeList comObjectNodes;
 
             try
             {
-                comObjectNodes = ANode.SelectNodes(p);
+                comObjectNodes = ANode.SelectNodes(TIBNTStrings.xn_ComObject);
             }
             catch
             {

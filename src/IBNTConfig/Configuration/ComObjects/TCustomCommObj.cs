@@ -42,8 +42,8 @@ namespace FenteVo.IBNTConfig.Configuration.ComObjects
         }
 
         /// <summary>
-        /// FDataLen is used just for untyped TCO and internal storage of DataLen
-        /// controling if the DataArray size is equal to FDataLen
+        /// FUntypedDataLen is used just for untyped TCO and internal storage of DataLen
+        /// controling if the DataArray size is equal to FUntypedDataLen
         /// </summary>
         protected int FUntypedDataLen;
         public int UntypedDataLen
@@ -123,7 +123,7 @@ namespace FenteVo.IBNTConfig.Configuration.ComObjects
         /// <summary>
         /// convert type to string
         /// </summary>
-        /// <param name="Type">comobj type</param>
+        /// <param name="AType">comobj type</param>
         /// <returns></returns>
         public static string COTypetoStr(TCOType AType)
         {

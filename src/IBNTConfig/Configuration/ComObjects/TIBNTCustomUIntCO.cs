@@ -12,12 +12,10 @@ namespace FenteVo.IBNTConfig.Configuration.ComObjects
             {
                 // Four zero bytes so a value shorter than 4 bytes reads as an unsigned 32-bit
                 // number; DataLen above 4 makes BlockCopy throw.
-                var Buffer = new byte[4];
-                System.Buffer.BlockCopy(Data, 0, Buffer, 0, DataLen);
+                var lBuffer = new byte[4];
+                Buffer.BlockCopy(Data, 0, lBuffer, 0, DataLen);
                 // Little-endian on usual platforms: Data {0x2C, 0x01} gives 300.
-                var Val = BitConverter.ToUInt32(Buffer, 0);
-
-                return base.StrList.GetItemByVal(Val);
+                return base.StrList.GetItemByVal(BitConverter.ToUInt32(lBuffer, 0));
             }
             return null;
         }

@@ -140,7 +140,7 @@ namespace FenteVo.IBNTConfig.DataObject.DateTime
                         m = (byte)(Math.Abs(offset) % 60);
                         
                         
-                        c = TimeShifts[TimeZone] < 0 ? '-':'+';
+                        c = offset < 0 ? '-':'+';
                         s = string.Format("(GMT {0}{1}:{2:00})", c, h, m);
                         try
                         {
